@@ -1,0 +1,15 @@
+using System.Runtime.CompilerServices;
+
+namespace Prinenix
+{
+    /// <summary>
+    /// Holds no state or members; it exists only as a type.
+    /// </summary>
+    internal sealed class MessageBoxOptionsEx
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public MessageBoxOptionsEx()
+        {
+        }
+    }
+}
