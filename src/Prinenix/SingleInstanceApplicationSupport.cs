@@ -15,9 +15,9 @@ namespace Prinenix
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CreateMutex(string name, out Mutex mutex, out bool isExisted)
         {
-            // Defaults to the Session prefix, so the mutex is visible only within the current
+            // Defaults to the Local prefix, so the mutex is visible only within the current
             // logon session.
-            SingleInstanceApplicationSupport.CreateMutex(MutexPrefix.Session, name, out mutex, out isExisted);
+            SingleInstanceApplicationSupport.CreateMutex(MutexPrefix.Local, name, out mutex, out isExisted);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -56,8 +56,8 @@ namespace Prinenix
                     int attributesSize = Marshal.SizeOf(securityAttributes);
                     attributesPtr = Marshal.AllocHGlobal(attributesSize);
                     Marshal.StructureToPtr(securityAttributes, attributesPtr, false);
-                    // The kernel name is the prefix name joined directly to name, e.g. Session
-                    // plus "App" gives "SessionApp".
+                    // The kernel name is the prefix name joined directly to name, e.g. Local
+                    // plus "App" gives "LocalApp".
                     mutexHandle = CreateMutex(attributesPtr, false, prefix.ToString() + name);
                 }
                 catch

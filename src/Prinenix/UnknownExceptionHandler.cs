@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -84,6 +86,46 @@ namespace Prinenix
             public Exception ErrorException { get; set; }
 
             public string ThreadName { get; set; }
+
+            public string ExceptionType
+            {
+                get { return ErrorException.GetType().FullName; }
+            }
+
+            /// <summary>
+            /// The member that threw, as Type.Member; null for an exception that was never thrown.
+            /// </summary>
+            public string ExceptionClasName
+            {
+                get
+                {
+                    MethodBase site = ErrorException.TargetSite;
+                    return site == null ? null : site.DeclaringType.FullName + "." + site.Name;
+                }
+            }
+
+            public string ExceptionSourceFilePath
+            {
+                get { StackFrame frame = TopFrame(); return frame == null ? null : frame.GetFileName(); }
+            }
+
+            /// <summary>
+            /// 0 when the top frame has no line information.
+            /// </summary>
+            public int ExceptionSourceLineNumber
+            {
+                get { StackFrame frame = TopFrame(); return frame == null ? 0 : frame.GetFileLineNumber(); }
+            }
+
+            public string ExceptionMessage
+            {
+                get { return ErrorException.Message; }
+            }
+
+            private StackFrame TopFrame()
+            {
+                return new StackTrace(ErrorException, true).GetFrame(0);
+            }
         }
     }
 }

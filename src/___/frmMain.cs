@@ -158,7 +158,7 @@ namespace 小夜灯
             // the next start.
             if (updateConfig)
             {
-                frmMain.ini.WriteIniFile("小夜灯", "brightness", percent.ToString(), Application.StartupPath + "\\Config.ini");
+                frmMain.ini.IniWriteValue("小夜灯", "brightness", percent.ToString());
             }
             if (HWNDScreen.IsDisabled())
             {
@@ -215,8 +215,8 @@ namespace 小夜灯
             {
                 // If brightness parses but IsDisabled does not, the read brightness is kept and
                 // isDisabled stays 60.
-                brightness = int.Parse(frmMain.ini.ReadIniFile("小夜灯", "brightness", Application.StartupPath + "\\Config.ini"));
-                isDisabled = int.Parse(frmMain.ini.ReadIniFile("小夜灯", "IsDisabled", Application.StartupPath + "\\Config.ini"));
+                brightness = int.Parse(frmMain.ini.IniReadValue("小夜灯", "brightness"));
+                isDisabled = int.Parse(frmMain.ini.IniReadValue("小夜灯", "IsDisabled"));
             }
             catch { }
             Opacity = (double)brightness / 100.0;
