@@ -75,14 +75,19 @@ namespace 小夜灯
             menus亮度.Size = new System.Drawing.Size(160, 22);
             subMenu亮度10.Name = "subMenu亮度10";
             subMenu亮度10.Size = new System.Drawing.Size(172, 22);
+            subMenu亮度10.Text = "10%";
             subMenu亮度25.Name = "subMenu亮度25";
             subMenu亮度25.Size = new System.Drawing.Size(172, 22);
+            subMenu亮度25.Text = "25%";
             subMenu亮度50.Name = "subMenu亮度50";
             subMenu亮度50.Size = new System.Drawing.Size(172, 22);
+            subMenu亮度50.Text = "50%";
             subMenu亮度75.Name = "subMenu亮度75";
             subMenu亮度75.Size = new System.Drawing.Size(172, 22);
+            subMenu亮度75.Text = "75%";
             subMenu亮度90.Name = "subMenu亮度90";
             subMenu亮度90.Size = new System.Drawing.Size(172, 22);
+            subMenu亮度90.Text = "90%";
             menus语言.DropDownItems.AddRange(new ToolStripItem[]
             {
                 menuLang_English,
@@ -95,14 +100,19 @@ namespace 小夜灯
             menus语言.Size = new System.Drawing.Size(160, 22);
             menuLang_English.Name = "menuLang_English";
             menuLang_English.Size = new System.Drawing.Size(124, 22);
+            menuLang_English.Text = "English";
             menuLang_简体中文.Name = "menuLang_简体中文";
             menuLang_简体中文.Size = new System.Drawing.Size(124, 22);
+            menuLang_简体中文.Text = "简体中文";
             menuLang_繁體中文.Name = "menuLang_繁體中文";
             menuLang_繁體中文.Size = new System.Drawing.Size(124, 22);
+            menuLang_繁體中文.Text = "繁體中文";
             menuLang_한국어.Name = "menuLang_한국어";
             menuLang_한국어.Size = new System.Drawing.Size(124, 22);
+            menuLang_한국어.Text = "한국어";
             menuLang_日本語.Name = "menuLang_日本語";
             menuLang_日本語.Size = new System.Drawing.Size(124, 22);
+            menuLang_日本語.Text = "日本語";
             toolStripSeparator1.Name = "toolStripSeparator1";
             toolStripSeparator1.Size = new System.Drawing.Size(157, 6);
             menu关闭.Name = "menu关闭";
@@ -115,6 +125,7 @@ namespace 小夜灯
             ClientSize = new System.Drawing.Size(306, 206);
             ControlBox = false;
             DoubleBuffered = true;
+            FormBorderStyle = FormBorderStyle.None;
             Icon = (Icon)componentResourceManager.GetObject("$this.Icon");
             MaximizeBox = false;
             MinimizeBox = false;
@@ -122,6 +133,7 @@ namespace 小夜灯
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;
             Text = "幻蓝小夜灯";
+            TopMost = true;
             contextMenu4notifyIcon.ResumeLayout(false);
             ResumeLayout(false);
         }
@@ -131,6 +143,27 @@ namespace 小夜灯
         {
             InitializeComponent();
             RegisterMenuEvents();
+            ChangeMultilanguage();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ChangeMultilanguage()
+        {
+            menus亮度.Text = LanguageManager.GetResource("MultiLanguage_FrmMain_menus亮度");
+            menus语言.Text = LanguageManager.GetResource("MultiLanguage_FrmMain_menus语言");
+            menu关于.Text = LanguageManager.GetResource("MultiLanguage_FrmMain_menu关于");
+            menu关闭.Text = LanguageManager.GetResource("MultiLanguage_FrmMain_menu关闭");
+        }
+
+        /// <summary>
+        /// Saves the member name, which Program.Main reads back with Enum.Parse.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ChangeLanguage(LanguageManager.UILanguage lang)
+        {
+            LanguageManager.SetLanguageTo(lang);
+            frmMain.ini.IniWriteValue("Genera", "lang", lang.ToString());
+            ChangeMultilanguage();
         }
 
         protected override CreateParams CreateParams
@@ -172,6 +205,9 @@ namespace 小夜灯
         private void RegisterMenuEvents()
         {
             contextMenu4notifyIcon.ItemClicked += contextMenu4notifyIcon_ItemClicked;
+            // ItemClicked fires on the strip that holds the item, so the drop-downs need it too.
+            menus亮度.DropDown.ItemClicked += contextMenu4notifyIcon_ItemClicked;
+            menus语言.DropDown.ItemClicked += contextMenu4notifyIcon_ItemClicked;
             base.Load += frmMain_Load;
             contextMenu4notifyIcon.Closing += contextMenu4notifyIcon_Closing;
             notifyIconer.DoubleClick += notifyIconer_DoubleClick;
@@ -207,6 +243,8 @@ namespace 小夜灯
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_Load(object s, EventArgs e)
         {
+            // The overlay covers all screens.
+            Bounds = SystemInformation.VirtualScreen;
             // 60 is the fallback when the file or key is missing or not a number.
             int brightness = 60;
             // Also starts at 60, which is not 1, so a missing key leaves the overlay enabled.
@@ -233,7 +271,45 @@ namespace 小夜灯
             // level.
             if (e.ClickedItem == menu关闭)
             {
+                // Mono's NotifyIcon does not join the components container, so closing the form
+                // does not remove the icon; hide it here.
+                notifyIconer.Visible = false;
                 Close();
+                return;
+            }
+            // One About box at a time; a new one once the last was closed.
+            if (e.ClickedItem == menu关于)
+            {
+                if (frmAbout == null || frmAbout.IsDisposed)
+                {
+                    frmAbout = new FrmAbout();
+                    frmAbout.Show();
+                }
+                return;
+            }
+            if (e.ClickedItem == menuLang_English)
+            {
+                ChangeLanguage(LanguageManager.UILanguage.英文);
+                return;
+            }
+            if (e.ClickedItem == menuLang_简体中文)
+            {
+                ChangeLanguage(LanguageManager.UILanguage.中文简体);
+                return;
+            }
+            if (e.ClickedItem == menuLang_繁體中文)
+            {
+                ChangeLanguage(LanguageManager.UILanguage.中文繁体);
+                return;
+            }
+            if (e.ClickedItem == menuLang_한국어)
+            {
+                ChangeLanguage(LanguageManager.UILanguage.韩文);
+                return;
+            }
+            if (e.ClickedItem == menuLang_日本語)
+            {
+                ChangeLanguage(LanguageManager.UILanguage.日文);
                 return;
             }
             if (e.ClickedItem == subMenu亮度10)
