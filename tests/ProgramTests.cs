@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -84,6 +86,15 @@ namespace 小夜灯.Tests
             FrmAbout next = Assert.Single(OpenForms().OfType<FrmAbout>());
             Assert.NotSame(about, next);
             OnUi(() => next.Close());
+        }
+
+        [Fact]
+        public void UnhandledErrorOnTheUiThreadReachesTheEventLog()
+        {
+            OnUi(() => Application.OnThreadException(new InvalidOperationException("夜灯 test error")));
+            string folder = Path.Combine(EventLogFolder, "Application");
+            Assert.Contains(Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(File.ReadAllText),
+                text => text.Contains("System.InvalidOperationException") && text.Contains("夜灯 test error"));
         }
 
         [Fact]

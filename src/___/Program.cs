@@ -90,7 +90,7 @@ namespace 小夜灯
 
         static void Unknow_ErrorHandlerEvent(UnknownExceptionHandler.ErrorData data)
         {
-            
+            EventLogger.WriteLog(data, System.Diagnostics.EventLogEntryType.Error);
         }
         #endregion
     }
