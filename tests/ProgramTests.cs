@@ -91,10 +91,21 @@ namespace 小夜灯.Tests
         [Fact]
         public void UnhandledErrorOnTheUiThreadReachesTheEventLog()
         {
-            OnUi(() => Application.OnThreadException(new InvalidOperationException("夜灯 test error")));
+            OnUi(() =>
+            {
+                try
+                {
+                    throw new InvalidOperationException("夜灯 test error");
+                }
+                catch (Exception error)
+                {
+                    Application.OnThreadException(error);
+                }
+            });
             string folder = Path.Combine(EventLogFolder, "Application");
             Assert.Contains(Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(File.ReadAllText),
-                text => text.Contains("System.InvalidOperationException") && text.Contains("夜灯 test error"));
+                text => text.Contains("System.InvalidOperationException") && text.Contains("夜灯 test error")
+                    && text.Contains("ProgramTests+"));
         }
 
         [Fact]
