@@ -56,9 +56,9 @@ namespace Prinenix
                     int attributesSize = Marshal.SizeOf(securityAttributes);
                     attributesPtr = Marshal.AllocHGlobal(attributesSize);
                     Marshal.StructureToPtr(securityAttributes, attributesPtr, false);
-                    // The kernel name is the prefix name joined directly to name, e.g. Local
-                    // plus "App" gives "LocalApp".
-                    mutexHandle = CreateMutex(attributesPtr, false, prefix.ToString() + name);
+                    // The kernel name is the prefix's namespace, a backslash and name, e.g. Local
+                    // and "App" give "Local\App"; Default gives "App" alone.
+                    mutexHandle = CreateMutex(attributesPtr, false, prefix == MutexPrefix.Default ? name : prefix.ToString() + "\\" + name);
                 }
                 catch
                 {
