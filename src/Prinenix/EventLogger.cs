@@ -5,9 +5,9 @@ namespace Prinenix
     internal class EventLogger
     {
         /// <summary>
-        /// Created on the first write rather than in a static initializer.
+        /// Created with the class, so every thread locks the same object.
         /// </summary>
-        private static object locker = null;
+        private static object locker = new object();
         private static string LogSource = string.Empty;
         private static string LogType = string.Empty;
         

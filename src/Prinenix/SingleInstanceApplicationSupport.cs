@@ -119,7 +119,18 @@ namespace Prinenix
                 {
                     // Other processes with the same file name count only if their assembly GUID
                     // matches; the current process is excluded.
-                    return Array.FindAll(Process.GetProcessesByName(processName), (Process p) => p.Id != currentProcess.Id && SingleInstanceApplicationSupport.GetProcessGuid(Assembly.LoadFrom(p.MainModule.FileName)).ToString() == guid.ToString());
+                    // A process whose main module cannot be read is left out, not the whole list.
+                    return Array.FindAll(Process.GetProcessesByName(processName), (Process p) =>
+                    {
+                        try
+                        {
+                            return p.Id != currentProcess.Id && SingleInstanceApplicationSupport.GetProcessGuid(Assembly.LoadFrom(p.MainModule.FileName)).ToString() == guid.ToString();
+                        }
+                        catch
+                        {
+                            return false;
+                        }
+                    });
                 }
                 // Without the GUID check the result includes the current process itself.
                 return Process.GetProcessesByName(processName);
@@ -127,8 +138,8 @@ namespace Prinenix
             catch
             {
             }
-            // Any failure, such as access denied to another process's main module, returns null
-            // instead of an array.
+            // Any other failure, such as reading the entry assembly, returns null instead of an
+            // array.
             return null;
         }
 

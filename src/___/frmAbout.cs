@@ -89,6 +89,7 @@ namespace 小夜灯
             // FormPath must already be built before the first paint. The constructor guarantees
             // this by calling SetWindowRegion.
             e.Graphics.DrawPath(mPen, FormPath);
+            mPen.Dispose();
         }
 
         /// <summary>

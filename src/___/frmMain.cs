@@ -249,11 +249,15 @@ namespace 小夜灯
             int brightness = 60;
             // Also starts at 60, which is not 1, so a missing key leaves the overlay enabled.
             int isDisabled = 60;
+            // Each value is read on its own, so one that is missing or not a number leaves the
+            // other as read.
             try
             {
-                // If brightness parses but IsDisabled does not, the read brightness is kept and
-                // isDisabled stays 60.
                 brightness = int.Parse(frmMain.ini.IniReadValue("小夜灯", "brightness"));
+            }
+            catch { }
+            try
+            {
                 isDisabled = int.Parse(frmMain.ini.IniReadValue("小夜灯", "IsDisabled"));
             }
             catch { }
