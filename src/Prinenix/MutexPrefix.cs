@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-
 namespace Prinenix
 {
 	/// <summary>
