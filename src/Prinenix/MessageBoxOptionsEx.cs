@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace Prinenix
 {
     /// <summary>
@@ -7,9 +5,5 @@ namespace Prinenix
     /// </summary>
     internal sealed class MessageBoxOptionsEx
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public MessageBoxOptionsEx()
-        {
-        }
     }
 }

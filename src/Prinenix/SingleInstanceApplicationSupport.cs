@@ -12,7 +12,6 @@ namespace Prinenix
 {
     internal sealed partial class SingleInstanceApplicationSupport
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CreateMutex(string name, out Mutex mutex, out bool isExisted)
         {
             // Defaults to the Local prefix, so the mutex is visible only within the current
@@ -20,7 +19,6 @@ namespace Prinenix
             SingleInstanceApplicationSupport.CreateMutex(MutexPrefix.Local, name, out mutex, out isExisted);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CreateMutex(MutexPrefix prefix, string name, out Mutex mutex, out bool isExisted)
         {
             IntPtr mutexHandle = default(IntPtr);
@@ -99,6 +97,7 @@ namespace Prinenix
             isExisted = (lastError == 183);
         }
 
+        // Not inlined, so that GetCallingAssembly below sees this method's caller.
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Process[] GetRunningProcesses_BySameInstance(bool checkAssemblyGuid = true)
         {
@@ -143,18 +142,12 @@ namespace Prinenix
             return null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static Guid GetProcessGuid(Assembly asssembly)
         {
             GuidAttribute guidAttribute = Attribute.GetCustomAttribute(asssembly, typeof(GuidAttribute)) as GuidAttribute;
             // Assemblies without a GuidAttribute all map to the zero GUID, so two such programs
             // match each other.
             return new Guid((guidAttribute != null) ? guidAttribute.Value : "00000000-0000-0000-0000-000000000000");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public SingleInstanceApplicationSupport()
-        {
         }
     }
 }

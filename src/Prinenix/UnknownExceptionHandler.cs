@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -23,7 +22,6 @@ namespace Prinenix
         /// </summary>
         internal event Action<UnknownExceptionHandler.ErrorData> ErrorHandlerEvent;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Init()
         {
             // Call once before Application.Run; calling again subscribes twice and each error is
@@ -32,7 +30,6 @@ namespace Prinenix
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
             // Copies the delegate so a subscriber removed on another thread cannot null it between
@@ -50,7 +47,6 @@ namespace Prinenix
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             Action<UnknownExceptionHandler.ErrorData> errorHandlerEvent = ErrorHandlerEvent;

@@ -2,7 +2,6 @@ using Prinenix;
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace 小夜灯
@@ -13,7 +12,6 @@ namespace 小夜灯
     /// </summary>
     public class frmMain : Form
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)
@@ -23,7 +21,6 @@ namespace 小夜灯
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             components = new Container();
@@ -138,7 +135,6 @@ namespace 小夜灯
             ResumeLayout(false);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public frmMain()
         {
             InitializeComponent();
@@ -146,7 +142,6 @@ namespace 小夜灯
             ChangeMultilanguage();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ChangeMultilanguage()
         {
             menus亮度.Text = LanguageManager.GetResource("MultiLanguage_FrmMain_menus亮度");
@@ -158,7 +153,6 @@ namespace 小夜灯
         /// <summary>
         /// Saves the member name, which Program.Main reads back with Enum.Parse.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ChangeLanguage(LanguageManager.UILanguage lang)
         {
             LanguageManager.SetLanguageTo(lang);
@@ -168,7 +162,6 @@ namespace 小夜灯
 
         protected override CreateParams CreateParams
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 CreateParams param = base.CreateParams;
@@ -184,7 +177,6 @@ namespace 小夜灯
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ControlBrightness(int percent, bool updateConfig = false)
         {
             // The chosen level is saved even while HWNDScreen reports disabled, so it applies at
@@ -201,7 +193,6 @@ namespace 小夜灯
             Opacity = (double)percent / 100.0;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RegisterMenuEvents()
         {
             contextMenu4notifyIcon.ItemClicked += contextMenu4notifyIcon_ItemClicked;
@@ -215,7 +206,6 @@ namespace 小夜灯
             base.MouseLeave += frmMain_MouseEnterLeave;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void contextMenu4notifyIcon_Closing(object s, CancelEventArgs e)
         {
             // Closing is cancelled while the menu is shown, so only this handler hides it and
@@ -228,7 +218,6 @@ namespace 小夜灯
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void notifyIconer_DoubleClick(object s, EventArgs e)
         {
             // Double-click only opens the menu; when already shown it is left as is.
@@ -240,7 +229,6 @@ namespace 小夜灯
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_Load(object s, EventArgs e)
         {
             // The overlay covers all screens.
@@ -268,7 +256,6 @@ namespace 小夜灯
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void contextMenu4notifyIcon_ItemClicked(object s, ToolStripItemClickedEventArgs e)
         {
             // Closing the main form ends the app; a brightness item both applies and saves its
@@ -342,7 +329,6 @@ namespace 小夜灯
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_MouseEnterLeave(object s, EventArgs e)
         {
         }

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 
@@ -10,20 +9,17 @@ namespace Prinenix.Windows
     /// </summary>
     internal class HelpInfo
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HelpInfo(string helpfilepath)
         {
             helpFilePath = helpfilepath;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HelpInfo(string helpfilepath, string keyword)
         {
             helpFilePath = helpfilepath;
             this.keyword = keyword;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HelpInfo(string helpfilepath, HelpNavigator navigator)
         {
             helpFilePath = helpfilepath;
@@ -33,7 +29,6 @@ namespace Prinenix.Windows
         /// <summary>
         /// The only constructor that sets param; the others leave Param null.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HelpInfo(string helpfilepath, HelpNavigator navigator, object param)
         {
             helpFilePath = helpfilepath;
@@ -45,7 +40,6 @@ namespace Prinenix.Windows
         /// Appends path, keyword and navigator on separate lines after the type name; param and
         /// option are not included.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
             StringBuilder stringBuilder = new StringBuilder();

@@ -15,7 +15,6 @@ namespace 小夜灯.Properties
     [DebuggerNonUserCode]
     internal class Resources
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal Resources()
         {
         }
@@ -23,7 +22,6 @@ namespace 小夜灯.Properties
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal static ResourceManager ResourceManager
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (object.Equals(resourceMan, null))
@@ -38,12 +36,10 @@ namespace 小夜灯.Properties
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal static CultureInfo Culture
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return resourceCulture;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 resourceCulture = value;
@@ -52,7 +48,6 @@ namespace 小夜灯.Properties
 
         internal static Bitmap HelpBackground
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return (Bitmap)ResourceManager.GetObject("HelpBackground", resourceCulture);

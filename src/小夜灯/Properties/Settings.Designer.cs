@@ -10,7 +10,6 @@ namespace 小夜灯.Properties
     {
         public static Settings Default
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return defaultInstance;
