@@ -52,7 +52,7 @@ namespace Prinenix
             
             // A missing file, section or key all return "" as the default, which Program treats as
             // no saved language.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);            
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);            
             return temp.ToString();       
         }
     }

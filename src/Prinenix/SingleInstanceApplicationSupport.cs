@@ -21,7 +21,7 @@ namespace Prinenix
 
         public static void CreateMutex(MutexPrefix prefix, string name, out Mutex mutex, out bool isExisted)
         {
-            IntPtr mutexHandle = default(IntPtr);
+            IntPtr mutexHandle = IntPtr.Zero;
             // On major version below 5 no mutex is made, so mutexHandle stays zero and mutex comes
             // back null.
             if (Environment.OSVersion.Version.Major >= 5)
@@ -107,7 +107,7 @@ namespace Prinenix
                 Guid? guid = null;
                 // GetEntryAssembly is null when hosted from unmanaged code, so the calling
                 // assembly is used instead.
-                Assembly assembly = Object.Equals(Assembly.GetEntryAssembly(), null) ? Assembly.GetCallingAssembly() : Assembly.GetEntryAssembly();
+                Assembly assembly = Assembly.GetEntryAssembly() == null ? Assembly.GetCallingAssembly() : Assembly.GetEntryAssembly();
                 processName = Path.GetFileNameWithoutExtension(assembly.Location);
                 if (checkAssemblyGuid)
                 {

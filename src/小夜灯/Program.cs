@@ -75,7 +75,7 @@ namespace 小夜灯
 
             if (CreatedNew)
             {
-                MessageBoxTimeout.Show((int)5000, LanguageManager.GetResource("MultiLanguage_ApplicationExist_Message"), LanguageManager.GetResource("MultiLanguage_ApplicationExist_Title"), MessageBoxButtons.OK
+                MessageBoxTimeout.Show(5000, LanguageManager.GetResource("MultiLanguage_ApplicationExist_Message"), LanguageManager.GetResource("MultiLanguage_ApplicationExist_Title"), MessageBoxButtons.OK
     , MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1
     , (MessageBoxOptions)0x50000);
 

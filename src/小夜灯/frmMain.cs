@@ -190,7 +190,7 @@ namespace 小夜灯
                 return;
             }
             // percent runs 0 to 100; 75 gives Opacity 0.75.
-            Opacity = (double)percent / 100.0;
+            Opacity = percent / 100.0;
         }
 
         private void RegisterMenuEvents()
@@ -249,7 +249,7 @@ namespace 小夜灯
                 isDisabled = int.Parse(frmMain.ini.IniReadValue("小夜灯", "IsDisabled"));
             }
             catch { }
-            Opacity = (double)brightness / 100.0;
+            Opacity = brightness / 100.0;
             if (isDisabled == 1)
             {
                 HWNDScreen.DisabledProtectionEye(true, false);
