@@ -71,7 +71,7 @@ namespace Prinenix
                     "源文件行号：{3}\r\n" +
                     "错误描述：{4}\r\n" +
                     "",
-        data.ExceptionType, data.ExceptionClasName, data.ExceptionSourceFilePath
+        data.ExceptionType, data.ExceptionClassName, data.ExceptionSourceFilePath
         , data.ExceptionSourceLineNumber, data.ExceptionMessage);
                 // The source line number doubles as the event ID. EventLog only accepts IDs from 0
                 // to 65535.

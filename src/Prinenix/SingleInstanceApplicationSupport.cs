@@ -142,9 +142,9 @@ namespace Prinenix
             return null;
         }
 
-        private static Guid GetProcessGuid(Assembly asssembly)
+        private static Guid GetProcessGuid(Assembly assembly)
         {
-            GuidAttribute guidAttribute = Attribute.GetCustomAttribute(asssembly, typeof(GuidAttribute)) as GuidAttribute;
+            GuidAttribute guidAttribute = Attribute.GetCustomAttribute(assembly, typeof(GuidAttribute)) as GuidAttribute;
             // Assemblies without a GuidAttribute all map to the zero GUID, so two such programs
             // match each other.
             return new Guid((guidAttribute != null) ? guidAttribute.Value : "00000000-0000-0000-0000-000000000000");

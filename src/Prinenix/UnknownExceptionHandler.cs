@@ -91,7 +91,7 @@ namespace Prinenix
             /// <summary>
             /// The member that threw, as Type.Member; null for an exception that was never thrown.
             /// </summary>
-            public string ExceptionClasName
+            public string ExceptionClassName
             {
                 get
                 {

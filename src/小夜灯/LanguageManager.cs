@@ -20,7 +20,7 @@ namespace 小夜灯
             韩文            
         }
 
-        static UILanguage CurrentLangauge = UILanguage.未知;
+        static UILanguage CurrentLanguage = UILanguage.未知;
         /// <summary>
         /// This stays null until SetLanguage_Default or SetLanguageTo runs, so GetResource must not
         /// be called before one of them.
@@ -34,9 +34,9 @@ namespace 小夜灯
         {
             CultureInfo ci = CultureInfo.InstalledUICulture;
             
-            CurrentLangauge = GetUILanguageByCultureInfo(ci);
+            CurrentLanguage = GetUILanguageByCultureInfo(ci);
 
-            switch (CurrentLangauge)
+            switch (CurrentLanguage)
             {
                 // Unrecognised cultures fall back to the simplified Chinese set, which matches the
                 // neutral resources language zh-Hans.
@@ -65,12 +65,12 @@ namespace 小夜灯
 
         /// <summary>
         /// Any value outside the five named languages, including 未知, loads the simplified Chinese
-        /// set. CurrentLangauge still keeps the value that was passed in.
+        /// set. CurrentLanguage still keeps the value that was passed in.
         /// </summary>
         public static void SetLanguageTo(UILanguage uil)
         {
-            CurrentLangauge = uil;
-            switch (CurrentLangauge)
+            CurrentLanguage = uil;
+            switch (CurrentLanguage)
             {
                 case UILanguage.中文简体:
                     rm = new ResourceManager("小夜灯.ResourcesCN", System.Reflection.Assembly.GetEntryAssembly());
@@ -101,9 +101,9 @@ namespace 小夜灯
             return rm.GetString(ResourceName);
         }
 
-        public static UILanguage GetCurrentLangauge()
+        public static UILanguage GetCurrentLanguage()
         {
-            return CurrentLangauge;
+            return CurrentLanguage;
         }
 
         /// <summary>

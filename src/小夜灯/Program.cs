@@ -41,7 +41,7 @@ namespace 小夜灯
             {
                 ueh = new UnknownExceptionHandler();
                 ueh.Init();
-                ueh.ErrorHandlerEvent += new Action<UnknownExceptionHandler.ErrorData>(Unknow_ErrorHandlerEvent);
+                ueh.ErrorHandlerEvent += new Action<UnknownExceptionHandler.ErrorData>(Unknown_ErrorHandlerEvent);
             }
             catch { }
             //************************************************
@@ -88,7 +88,7 @@ namespace 小夜灯
             GC.KeepAlive(OnlyOneProgramMutex);
         }
 
-        static void Unknow_ErrorHandlerEvent(UnknownExceptionHandler.ErrorData data)
+        static void Unknown_ErrorHandlerEvent(UnknownExceptionHandler.ErrorData data)
         {
             EventLogger.WriteLog(data, System.Diagnostics.EventLogEntryType.Error);
         }

@@ -28,7 +28,7 @@ namespace 小夜灯
         private Label lblVersionValue;
         private Label lblContactKey;
         private Label lblWebsiteKey;
-        private Label label3;
+        private Label lblWeiboKey;
         private Label lblPubDateKey;
         private Label lblVersionKey;
         
@@ -97,10 +97,10 @@ namespace 小夜灯
         /// </summary>
         private void RunProgram(string cmd)
         {
-            System.Diagnostics.Process pp = new System.Diagnostics.Process();
-            pp.StartInfo.FileName = cmd;
-            pp.StartInfo.UseShellExecute = true;
-            pp.Start();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
+            process.StartInfo.FileName = cmd;
+            process.StartInfo.UseShellExecute = true;
+            process.Start();
         }
         
         public FrmAbout()
@@ -122,7 +122,7 @@ namespace 小夜灯
             
             lblContactKey.Text = LanguageManager.GetResource("MultiLanguage_FrmAbout_lblContactKey");
             
-            label3.Text = LanguageManager.GetResource("MultiLanguage_FrmAbout_label3");
+            lblWeiboKey.Text = LanguageManager.GetResource("MultiLanguage_FrmAbout_lblWeiboKey");
             lblPubDateKey.Text = LanguageManager.GetResource("MultiLanguage_FrmAbout_lblPubDateKey");
             
 
@@ -197,7 +197,7 @@ namespace 小夜灯
             this.lblVersionValue = new Label();
             this.lblContactKey = new Label();
             this.lblWebsiteKey = new Label();
-            this.label3 = new Label();
+            this.lblWeiboKey = new Label();
             this.lblPubDateKey = new Label();
             this.lblVersionKey = new Label();
             this.SuspendLayout();
@@ -262,12 +262,12 @@ namespace 小夜灯
             this.lblEmail.Text = "support@mail.example";
             this.lblEmail.Click += new EventHandler(this.lblEmail_Click);
             // 
-            // label3
+            // lblWeiboKey
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new Point(20, 172);
-            this.label3.Name = "label3";
-            this.label3.Click += new EventHandler(this.frmAbout_Click);
+            this.lblWeiboKey.AutoSize = true;
+            this.lblWeiboKey.Location = new Point(20, 172);
+            this.lblWeiboKey.Name = "lblWeiboKey";
+            this.lblWeiboKey.Click += new EventHandler(this.frmAbout_Click);
             // 
             // lblWeibo
             // 
@@ -319,7 +319,7 @@ namespace 小夜灯
             this.Controls.Add(this.lblDescription);
             this.Controls.Add(this.lblContactKey);
             this.Controls.Add(this.lblEmail);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.lblWeiboKey);
             this.Controls.Add(this.lblWeibo);
             this.Controls.Add(this.lblWebsiteKey);
             this.Controls.Add(this.lblWebsiteValue);
