@@ -147,7 +147,7 @@ namespace Prinenix
             GuidAttribute guidAttribute = Attribute.GetCustomAttribute(assembly, typeof(GuidAttribute)) as GuidAttribute;
             // Assemblies without a GuidAttribute all map to the zero GUID, so two such programs
             // match each other.
-            return new Guid((guidAttribute != null) ? guidAttribute.Value : "00000000-0000-0000-0000-000000000000");
+            return (guidAttribute != null) ? new Guid(guidAttribute.Value) : Guid.Empty;
         }
     }
 }
